@@ -124,6 +124,8 @@ public class panel_configuration
         [NonSerialized]
         const int NUMBER_VENTS_DIVIDE_8 = 5; // Number of vents devided by 8.
 
+        // kept in the saved file, so that an opened configuration still defaults each vent to its own bit
+        [Newtonsoft.Json.JsonProperty]
         byte ventNumber;
 
         // Bit register of which zone will control this vent. ONE means the zone will control the vent.
