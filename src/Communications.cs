@@ -388,6 +388,8 @@ namespace pc_Configuration_Control
         // 3. output settings download
         // 4. vent zone settings download
         // 5. the same four requests, in the same order
+        // 6. the time and date
+        // 7. disablements
        private void build_and_send_next_message()
        {
             bool use_timer = true;
@@ -565,6 +567,24 @@ namespace pc_Configuration_Control
                             else
                             {
                                 req_vent_zone_setttings_requested = false;
+                            }
+                        }
+                        else if (set_time_requested == true)
+                        {
+                            set_time_requested = false;
+                            // code to send the time and date
+                            if (send_message(panel_protocol.Instance.build_pc_message(computer_protocol.protocol_messages.MSG_TIME_DATE)))
+                            {
+                                change_current_comms_state(comms_state_t.AWAITING_ACK);
+                            }
+                        }
+                        else if (disablements_to_send == true)
+                        {
+                            disablements_to_send = false;
+                            // code to send the disablements
+                            if (send_message(panel_protocol.Instance.build_send_disablements(disablements_for, (uint)disbalements_zones)))
+                            {
+                                change_current_comms_state(comms_state_t.AWAITING_ACK);
                             }
                         }
                 }

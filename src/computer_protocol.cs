@@ -774,7 +774,7 @@ namespace pc_Configuration_Control
                         output_config.faultRelay = (ushort)msg_to_proc[msg_idx++];
                         output_config.faultRelay = (ushort)((ushort)(msg_to_proc[msg_idx++] << 8) | output_config.faultRelay);
 
-
+                        return_value = true;
                         break;
                     }
                 default:
