@@ -8,11 +8,13 @@ namespace pc_Configuration_Control.Tests
     public class comms_tests
     {
         private static volatile string last_status;
+        // "Idle" is shown when an ACK is taken
+        private static volatile int acks;
 
         static comms_tests()
         {
             // the comms threads raise these, and raising one that nobody subscribed throws
-            static_routines.OnCommsStatusChange += value => last_status = value;
+            static_routines.OnCommsStatusChange += value => { last_status = value; acks += (value == "Idle") ? 1 : 0; };
             static_routines.OnCommsRxChange += value => { };
             static_routines.OnRefreshRequest += () => { };
         }
@@ -38,7 +40,6 @@ namespace pc_Configuration_Control.Tests
         }
 
         // as the Connect button does when connected; waits until the state machine has stopped
-        // (up to about 11 s when an ACK was still awaited)
         private static void disconnect()
         {
             if (Communications.Instance.connected)
@@ -119,9 +120,10 @@ namespace pc_Configuration_Control.Tests
         {
             connect();
             stand_in_panel.Instance.clock = DateTime.MinValue;
+            int acked = acks;
 
             Communications.Instance.set_clock();
-            wait_until(() => stand_in_panel.Instance.clock != DateTime.MinValue);
+            wait_until(() => acks > acked);
 
             Assert.Equal(DateTime.Today, stand_in_panel.Instance.clock.Date);
             Assert.True(Math.Abs((DateTime.Now - stand_in_panel.Instance.clock).TotalSeconds) < 5);
@@ -132,9 +134,10 @@ namespace pc_Configuration_Control.Tests
         {
             connect();
             stand_in_panel.Instance.disablement_flags = 0;
+            int acked = acks;
 
             Assert.True(Communications.Instance.send_disablements(2, 0x0F0F));
-            wait_until(() => stand_in_panel.Instance.disablement_flags != 0);
+            wait_until(() => acks > acked);
 
             Assert.Equal(32, stand_in_panel.Instance.disablement_address);
             Assert.Equal(0x0F0Fu, stand_in_panel.Instance.disablement_flags);

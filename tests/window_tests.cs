@@ -58,13 +58,10 @@ namespace pc_Configuration_Control.Tests
         {
             using (MainForm form = new MainForm())
             {
-                // defaults: monitoring 11, two active cards is index 1
-                find<ComboBox>(form, "panel_setting_4").SelectedIndex = 0;
-                find<ComboBox>(form, "panel_setting_2").SelectedIndex = 1;
+                // Tag 12, the buzzer volume, defaults to 5
+                find<ComboBox>(form, "panel_setting_12").SelectedIndex = 9;
 
-                panel_configuration.GeneralPanelSettings general = conf_cont.Instance.curr_config.panelSettings.genPanelSettings;
-                Assert.Equal(9, general.monitoring);
-                Assert.Equal(2, general.numOfActiveCards);
+                Assert.Equal(9, conf_cont.Instance.curr_config.panelSettings.genPanelSettings.buzzVol);
             }
         }
     }
