@@ -128,13 +128,13 @@ namespace pc_Configuration_Control
                     Console.WriteLine("stand-in panel: welcome");
                     return build_reply(MSG_WELCOME, sequence, new byte[] { BOARD_TYPE_AOV_PANEL, panel_address });
                 case MSG_AOV_VENT_CONFIG:
-                    return keep(payload, 1, vent_config, "vent config, vent " + number, sequence);
+                    return keep(payload, vent_config, number, "vent config, vent " + number, sequence);
                 case MSG_AOV_ZONE_CONFIG:
-                    return keep(payload, 1, zone_config, "vent zone settings, vent " + number, sequence);
+                    return keep(payload, zone_config, number, "vent zone settings, vent " + number, sequence);
                 case MSG_PANEL_CONFIG:
-                    return keep(payload, 0, new byte[][] { panel_config }, "panel settings", sequence);
+                    return keep(payload, new byte[][] { panel_config }, number, "panel settings", sequence);
                 case MSG_PANEL_OUTPUT_CONFIG:
-                    return keep(payload, 0, new byte[][] { output_config }, "output settings", sequence);
+                    return keep(payload, new byte[][] { output_config }, number, "output settings", sequence);
                 case MSG_TIME_DATE:
                     if (payload.Count < 8)
                     {
@@ -158,45 +158,49 @@ namespace pc_Configuration_Control
                 case MSG_AOV_ZONE_CONFIG_REQ:
                     return answer(MSG_AOV_ZONE_CONFIG_REQ, zone_config, number, "vent zone settings, vent " + number, sequence);
                 case MSG_PANEL_CONFIG_REQ:
-                    return answer(MSG_PANEL_CONFIG_REQ, new byte[][] { panel_config }, -1, "panel settings", sequence);
+                    return answer(MSG_PANEL_CONFIG_REQ, new byte[][] { panel_config }, number, "panel settings", sequence);
                 case MSG_PANEL_OUTPUT_CONFIG_REQ:
-                    return answer(MSG_PANEL_OUTPUT_CONFIG_REQ, new byte[][] { output_config }, -1, "output settings", sequence);
+                    return answer(MSG_PANEL_OUTPUT_CONFIG_REQ, new byte[][] { output_config }, number, "output settings", sequence);
             }
             return null;
         }
 
-        // stores a configuration message: with a leading vent number (number_bytes 1) into that
-        // vent's entry, else into the one entry; answers MSG_ACK
-        private byte[] keep(List<byte> payload, int number_bytes, byte[][] store, string what, byte sequence)
+        // a store of one entry per vent is reached by the vent number that leads the message;
+        // a store of one entry holds a whole section and takes no number
+        private static bool per_vent(byte[][] store)
         {
-            if (payload.Count < number_bytes)
+            return store.Length > 1;
+        }
+
+        // stores a configuration message into its entry; answers MSG_ACK
+        private byte[] keep(List<byte> payload, byte[][] store, int number, string what, byte sequence)
+        {
+            int skip = per_vent(store) ? 1 : 0;
+            int index = per_vent(store) ? number : 0;
+            if (index >= store.Length || payload.Count < skip + store[index].Length)
             {
                 return null;
             }
-            int index = (number_bytes == 1) ? payload[0] : 0;
-            if (index >= store.Length || payload.Count < number_bytes + store[index].Length)
-            {
-                return null;
-            }
-            payload.CopyTo(number_bytes, store[index], 0, store[index].Length);
+            payload.CopyTo(skip, store[index], 0, store[index].Length);
             Console.WriteLine("stand-in panel: got " + what);
             return build_reply(MSG_ACK, sequence, new byte[0]);
         }
 
         // answers a request with the same type and what the panel holds, after the vent number
-        // when the request names one (index 0 and up)
-        private byte[] answer(byte type, byte[][] store, int index, string what, byte sequence)
+        // where the store is per vent
+        private byte[] answer(byte type, byte[][] store, int number, string what, byte sequence)
         {
+            int index = per_vent(store) ? number : 0;
             if (index >= store.Length)
             {
                 return null;
             }
             List<byte> payload = new List<byte>();
-            if (index >= 0)
+            if (per_vent(store))
             {
                 payload.Add((byte)index);
             }
-            payload.AddRange(store[Math.Max(index, 0)]);
+            payload.AddRange(store[index]);
             Console.WriteLine("stand-in panel: sent " + what);
             return build_reply(type, sequence, payload.ToArray());
         }
