@@ -181,13 +181,7 @@ namespace pc_Configuration_Control
             grid.Rows.Add(8);
 
             // a check box commits at once, so that its change reaches the model on the click
-            grid.CurrentCellDirtyStateChanged += (s, e) =>
-            {
-                if (grid.IsCurrentCellDirty)
-                {
-                    grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
-                }
-            };
+            grid.CellContentClick += (s, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             grid.CellValueChanged += vent_zone_setting_changed;
             return grid;
         }
