@@ -21,6 +21,8 @@ namespace pc_Configuration_Control
         // communications timer
         private static System.Timers.Timer comms_timer;
         private static int comms_time_out_counter;
+        // held by the timer and the receive handler while either moves the state machine
+        private static object comms_lock = new Object();
 
         // text strings to help with debugging the state machine
         private static string[] comms_state_strings =
@@ -262,11 +264,13 @@ namespace pc_Configuration_Control
                 comms_serial_port.DataBits = 8;
                 comms_serial_port.DtrEnable = false;
 
+                comms_serial_port.ErrorReceived -= new SerialErrorReceivedEventHandler(ErrorReceivedHandler);
                 comms_serial_port.ErrorReceived += new SerialErrorReceivedEventHandler(ErrorReceivedHandler);
                 comms_serial_port.Open();
 
 
                 // data received interrupt...? set the interrupt routine and away we go...
+                comms_serial_port.DataReceived -= new SerialDataReceivedEventHandler(DataReceivedHandler);
                 comms_serial_port.DataReceived += new SerialDataReceivedEventHandler(DataReceivedHandler);
             }
             catch (Exception)
@@ -291,8 +295,10 @@ namespace pc_Configuration_Control
 
             try
             {
-                if (dev.IsOpen)
+                // one frame at a time, until no bytes are left
+                while (dev.IsOpen && dev.BytesToRead > 0)
                 {
+                    got_complete = false;
                     // grab all the bytes...
                     while ((!got_complete) &&
                         (dev.BytesToRead > 0))
@@ -303,6 +309,7 @@ namespace pc_Configuration_Control
 
                     }
 
+                    lock (comms_lock)
                     if (got_complete == true)
                     {
                         // save off the message type before we do the message, just in case we send an ack back 
@@ -687,6 +694,7 @@ namespace pc_Configuration_Control
             // stop the timer
             comms_timer.Stop();
 
+            lock (comms_lock)
             switch (comms_curr_state)
             {
                 case comms_state_t.IDLE:
@@ -829,6 +837,8 @@ namespace pc_Configuration_Control
         public void stop_comms()
         {
             // change state
+            comms_timer.Stop();
+            change_current_comms_state(comms_state_t.IDLE);
             // send low power message and close port
             if (comms_serial_port.IsOpen)
             {

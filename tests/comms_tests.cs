@@ -10,11 +10,17 @@ namespace pc_Configuration_Control.Tests
         private static volatile string last_status;
         // "Idle" is shown when an ACK is taken
         private static volatile int acks;
+        private static volatile int opening_tries;
 
         static comms_tests()
         {
             // the comms threads raise these, and raising one that nobody subscribed throws
-            static_routines.OnCommsStatusChange += value => { last_status = value; acks += (value == "Idle") ? 1 : 0; };
+            static_routines.OnCommsStatusChange += value =>
+            {
+                last_status = value;
+                acks += (value == "Idle") ? 1 : 0;
+                opening_tries += (value == "Trying To Open Port") ? 1 : 0;
+            };
             static_routines.OnCommsRxChange += value => { };
             static_routines.OnRefreshRequest += () => { };
         }
@@ -39,13 +45,12 @@ namespace pc_Configuration_Control.Tests
             Assert.True(Communications.Instance.connected);
         }
 
-        // as the Connect button does when connected; waits until the state machine has stopped
+        // as the Connect button does when connected
         private static void disconnect()
         {
             if (Communications.Instance.connected)
             {
                 Communications.Instance.stop_comms();
-                wait_until(() => last_status == "Failed To Connect");
             }
         }
 
@@ -56,7 +61,12 @@ namespace pc_Configuration_Control.Tests
             connect();
             Assert.Equal("AOV PANEL", panel_protocol.Instance.panel_status.get_board_type());
 
+            int tries = opening_tries;
             disconnect();
+            // the stopped state machine opens no port again
+            Thread.Sleep(1500);
+            Assert.Equal(tries, opening_tries);
+
             Environment.SetEnvironmentVariable("PANEL_PORT", " ");
             try
             {
