@@ -77,7 +77,7 @@ namespace pc_Configuration_Control
                                             "Mimic Display",
                                             "Text Name Upload",
                                             "Repeater Configuration",
-                                            "Out Range"
+                                            "Special Event"
                                         };
 
         public string get_last_message()

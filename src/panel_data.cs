@@ -65,7 +65,7 @@ namespace pc_Configuration_Control
                          "LCD MIMIC",
                          "AOV PANEL",
                          "AOV_CUTDOWN",
-                         "VDR CARD",
+                         "VDR RELAY CARD",
                          "GAS CARD",
                          "PSU CARD",
                          "DIsplay Board"};

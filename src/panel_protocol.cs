@@ -245,6 +245,7 @@ namespace pc_Configuration_Control
                     {
                         rx_currState = DATA_LINK_LAYER_STATES.DL_LAYER_RX_DATA;
                         msg_rx_count = 0;
+                        f_last_was_esc = false;
                         // The STX is stored at index 0, so header byte n sits at msg_data[n + 1].
                         msg_data[msg_rx_count++] = IB_COMMS_STX;
                     }
@@ -593,13 +594,24 @@ namespace pc_Configuration_Control
                 case IB_COMMS_MESS_TYPES.PC_COMMS_MESSAGE_PC_PROTOCOL:
                     //remove the data we created
                     List<byte> new_msg_data = new List<byte>();
-                    new_msg_data.AddRange(msg_data);
+                    // The frame ends with the CRC and the ETX; the CRC covers the header and payload.
+                    int crc_at = msg_length - 5;
+                    if (crc_at < 6)
+                    {
+                        break;
+                    }
+                    new_msg_data.AddRange(msg_data.Take(crc_at));
+                    uint my_crc = crc32.Instance.reset();
+                    foreach (byte c in new_msg_data.Skip(1))
+                    {
+                        my_crc = crc32.Instance.calculate(my_crc, c);
+                    }
 
-                    // Removes STX plus the five header bytes. The rest is passed on whole,
-                    // including the CRC, the ETX and any stale buffer bytes past msg_length.
+                    // Removes STX plus the five header bytes, leaving the payload.
                     new_msg_data.RemoveRange(0, 6);
 
-                    if (computer_protocol.Instance.process_message(new_msg_data))
+                    if (my_crc == (uint)(msg_data[crc_at] << 24 | msg_data[crc_at + 1] << 16 | msg_data[crc_at + 2] << 8 | msg_data[crc_at + 3]) &&
+                        computer_protocol.Instance.process_message(new_msg_data))
                     {
                         status = true;
 

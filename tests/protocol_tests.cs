@@ -23,6 +23,20 @@ namespace pc_Configuration_Control.Tests
             return frame;
         }
 
+        // the data-link frame as the panel sends it: content, CRC-32 big-endian (xor-ed with
+        // damage), escaped between STX and ETX
+        private static List<byte> line(List<byte> content, uint damage = 0)
+        {
+            uint crc = crc32.Instance.reset();
+            foreach (byte b in content)
+            {
+                crc = crc32.Instance.calculate(crc, b);
+            }
+            crc ^= damage;
+            content.AddRange(new byte[] { (byte)(crc >> 24), (byte)(crc >> 16), (byte)(crc >> 8), (byte)crc });
+            return panel_protocol.Instance.check_esc_characters(content);
+        }
+
         // what process_message may change
         private static string state()
         {
@@ -90,11 +104,27 @@ namespace pc_Configuration_Control.Tests
 
             List<byte> welcome = new List<byte> { 9, 240, 1, 0x0f, 0 };
             welcome.AddRange(pc_frame(messages.MSG_WELCOME, 21, 5));
-            welcome.AddRange(new byte[] { 0, 0, 0, 0 });
-            feed(panel_protocol.Instance.check_esc_characters(welcome), out completed_at);
+            // a frame whose CRC does not match is dropped
+            feed(line(new List<byte>(welcome), 0x100), out completed_at);
+            Assert.False(panel_protocol.Instance.process_message());
+            Assert.Equal(panel_data.BOARD_TYPES.BOARD_TYPE_NONE, panel_protocol.Instance.panel_status.curr_board_type);
+
+            feed(line(welcome), out completed_at);
             Assert.True(panel_protocol.Instance.process_message());
             Assert.Equal(panel_data.BOARD_TYPES.BOARD_TYPE_AOV_PANEL, panel_protocol.Instance.panel_status.curr_board_type);
             Assert.Equal(5u, panel_protocol.Instance.panel_status.address);
+
+            // a reply one output short is not made up from the bytes of the frame before it
+            conf_cont.Instance.curr_config.set_defaults();
+            List<byte> outputs = new List<byte> { 15, 240, 1, 0x0f, 0 };
+            outputs.AddRange(pc_frame(messages.MSG_PANEL_OUTPUT_CONFIG_REQ, 1, 0, 2, 0, 3, 0, 4, 0));
+            feed(line(outputs), out completed_at);
+            Assert.True(panel_protocol.Instance.process_message());
+            List<byte> short_outputs = new List<byte> { 13, 240, 1, 0x0f, 0 };
+            short_outputs.AddRange(pc_frame(messages.MSG_PANEL_OUTPUT_CONFIG_REQ, 9, 0, 9, 0, 9, 0));
+            feed(line(short_outputs), out completed_at);
+            Assert.False(panel_protocol.Instance.process_message());
+            Assert.Equal(1, conf_cont.Instance.curr_config.outputSettings.sounder1);
         }
 
         [Fact]
