@@ -366,7 +366,10 @@ namespace pc_Configuration_Control
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
-                    conf_cont.Instance.deserialize_it(dialog.FileName);
+                    if (!conf_cont.Instance.deserialize_it(dialog.FileName))
+                    {
+                        MessageBox.Show(this, "The file does not hold a configuration.", "Open", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                     redraw();
                 }
             }

@@ -62,9 +62,10 @@ namespace pc_Configuration_Control
         }
 
         /// <summary>
-        /// Throws if the file is missing, because FileMode.Open does not create it.
+        /// Throws if the file is missing, because FileMode.Open does not create it. Returns false
+        /// when the file does not parse.
         /// </summary>
-        public void deserialize_it(String Filename)
+        public bool deserialize_it(String Filename)
         {
             using (FileStream fs = File.Open(Filename, FileMode.Open))
                 using (StreamReader sr = new StreamReader(fs))
@@ -74,14 +75,15 @@ namespace pc_Configuration_Control
                         try
                         {
                             // Deserialize returns null for a file that holds only JSON null, which
-                            // leaves curr_config null. A parse error is swallowed and keeps the
-                            // previous configuration.
+                            // leaves curr_config null. A parse error is reported by returning false.
                             curr_config = (panel_configuration)serializer.Deserialize(jr, typeof(panel_configuration));
                         }
                         catch (Exception)
                         {
+                            return false;
                         }
                     }
+            return true;
         }
      }
 }

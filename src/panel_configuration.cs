@@ -598,9 +598,7 @@ public class panel_configuration
 
     }
 
-    /// <summary>
-    /// This has no [Serializable] attribute, unlike the other sections held by panel_configuration.
-    /// </summary>
+    [Serializable]
     public class PanelSettings
     {
         public byte panelType;
@@ -789,6 +787,7 @@ public class panel_configuration
         }
     }
 
+    [Serializable]
     public struct GeneralPanelSettings
     {
         public byte numOfRelayCards;

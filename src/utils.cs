@@ -4,6 +4,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Each field is a single byte, so the year fits only in the range 0 to 255.
 /// </summary>
+[Serializable]
 public struct revision_date_format_t
 {
     public byte month;
@@ -11,6 +12,7 @@ public struct revision_date_format_t
     public byte year;
 } 
 
+[Serializable]
 public struct revision_version_format_t
 {
     public byte major_revision;

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 namespace pc_Configuration_Control.Tests
@@ -17,8 +18,11 @@ namespace pc_Configuration_Control.Tests
             config.panelSettings.genPanelSettings.level3AccessCode = 2468;
             conf_cont.Instance.serialize_it(path);
 
+            // every section is [Serializable], so the binary serializer takes it as well
+            new BinaryFormatter().Serialize(new MemoryStream(), config);
+
             config.set_defaults();
-            conf_cont.Instance.deserialize_it(path);
+            Assert.True(conf_cont.Instance.deserialize_it(path));
 
             config = conf_cont.Instance.curr_config;
             Assert.Equal(42, config.ventZoneSettings.closingTime[1]);
@@ -41,7 +45,7 @@ namespace pc_Configuration_Control.Tests
             config.set_defaults();
             config.ventZoneSettings.openingTime[0] = 77;
 
-            conf_cont.Instance.deserialize_it(path);
+            Assert.False(conf_cont.Instance.deserialize_it(path));
 
             Assert.Same(config, conf_cont.Instance.curr_config);
             Assert.Equal(77, conf_cont.Instance.curr_config.ventZoneSettings.openingTime[0]);
