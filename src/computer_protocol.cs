@@ -154,10 +154,10 @@ namespace pc_Configuration_Control
             MyDateTime = System.DateTime.Now;
 
             protocol_messages msg_type = protocol_messages.MSG_TIME_DATE;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -181,10 +181,10 @@ namespace pc_Configuration_Control
         public List<byte> build_welcome_msg()
         {
             protocol_messages msg_type = protocol_messages.MSG_WELCOME;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -201,10 +201,10 @@ namespace pc_Configuration_Control
         public List<byte> build_ventControl_msg(int zone)
         {
             protocol_messages msg_type = protocol_messages.MSG_AOV_VENT_CONFIG;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -223,10 +223,10 @@ namespace pc_Configuration_Control
         public List<byte> build_ventControl_request_msg(int zone)
         {
             protocol_messages msg_type = protocol_messages.MSG_AOV_VENT_CONFIG_REQ;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -239,10 +239,10 @@ namespace pc_Configuration_Control
         public List<byte> buildpanel_config_req_msg()
         {
             protocol_messages msg_type = protocol_messages.MSG_PANEL_CONFIG_REQ;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -254,10 +254,10 @@ namespace pc_Configuration_Control
         public List<byte> buildoutput_config_req_msg()
         {
             protocol_messages msg_type = protocol_messages.MSG_PANEL_OUTPUT_CONFIG_REQ;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -268,10 +268,10 @@ namespace pc_Configuration_Control
         public List<byte> build_ventZone_request_msg(int zone)
         {
             protocol_messages msg_type = protocol_messages.MSG_AOV_ZONE_CONFIG_REQ;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -331,10 +331,10 @@ namespace pc_Configuration_Control
 
 
             protocol_messages msg_type = protocol_messages.MSG_PANEL_CONFIG;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -383,10 +383,10 @@ namespace pc_Configuration_Control
         public List<byte> build_outputSettings_msg()
         {
             protocol_messages msg_type = protocol_messages.MSG_PANEL_OUTPUT_CONFIG;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -410,10 +410,10 @@ namespace pc_Configuration_Control
         public List<byte> build_ventZoneSettings_msg(int zone)
         {
             protocol_messages msg_type = protocol_messages.MSG_AOV_ZONE_CONFIG;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -422,10 +422,10 @@ namespace pc_Configuration_Control
             if (zone == 7)
             {
                 msg_type = protocol_messages.MSG_AOV_ZONE_CONFIG;
-                remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)255;
-                remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-                board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-                board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+                remote_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_GLOBAL;
+                remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+                board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+                board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
                 acked_flag = false;
                 first_msg = false;
                 last_msg = true;
@@ -454,8 +454,8 @@ namespace pc_Configuration_Control
             protocol_messages msg_type = protocol_messages.MSG_ISOLATION_MESSAGE;
             panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = address_to;
             panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)panel_protocol.Instance.panel_status.address;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -479,9 +479,9 @@ namespace pc_Configuration_Control
         {
             protocol_messages msg_type = protocol_messages.MSG_NOT_HANDLED;
             panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)panel_protocol.Instance.panel_status.address;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
@@ -516,9 +516,9 @@ namespace pc_Configuration_Control
             }
             protocol_messages msg_type = protocol_messages.MSG_TEXT_NAMES_UPLOAD;
             panel_protocol.REMOTE_BOARD_ADDRESS remote_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)panel_protocol.Instance.panel_status.address;
-            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)240;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
-            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = (panel_protocol.REMOTE_BOARD_ADDRESS)0;
+            panel_protocol.REMOTE_BOARD_ADDRESS remote_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_ADDRESS_PC;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_to = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
+            panel_protocol.REMOTE_BOARD_ADDRESS board_address_from = panel_protocol.REMOTE_BOARD_ADDRESS.REMOTE_BOARD_MAIN_BOARD;
             bool acked_flag = false;
             bool first_msg = false;
             bool last_msg = false;
