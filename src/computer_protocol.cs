@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace pc_Configuration_Control
 {
@@ -96,8 +95,7 @@ namespace pc_Configuration_Control
             if (value != last_message)
             {
                 last_message = value;
-                int i = protocol_message_strings.Length;
-                if ((int)value < i)
+                if ((int)value < protocol_message_strings.Length)
                 {
                     static_routines.ThreadSafeComms_rx_change(protocol_message_strings[(int)value]);
                 }
@@ -147,8 +145,6 @@ namespace pc_Configuration_Control
         /// </summary>
         public List<byte> build_set_time()
         {
-            TimeZone localZone = TimeZone.CurrentTimeZone;
-            DaylightTime localDT = localZone.GetDaylightChanges(DateTime.Today.Year);
             DateTime MyDateTime;
 
             MyDateTime = System.DateTime.Now;
@@ -168,7 +164,7 @@ namespace pc_Configuration_Control
             string_to_send.Add((byte)MyDateTime.Hour);
             string_to_send.Add((byte)MyDateTime.Minute);
             string_to_send.Add((byte)MyDateTime.Second);
-            string_to_send.Add((byte)0);
+            string_to_send.Add(0);
             string_to_send.Add((byte)MyDateTime.Day);
             string_to_send.Add((byte)MyDateTime.Month);
             string_to_send.Add((byte)MyDateTime.DayOfWeek);
@@ -735,15 +731,15 @@ namespace pc_Configuration_Control
                         // Reassembles the big-endian time, with the first byte becoming the most
                         // significant. A first byte of 0x80 or more shifted left by 24 makes the
                         // int negative.
-                        panelSettings.genPanelSettings.dayStartTime = (int)(msg_to_proc[msg_idx++] << 24);
-                        panelSettings.genPanelSettings.dayStartTime = (int)(msg_to_proc[msg_idx++] << 16) | (int)panelSettings.genPanelSettings.dayStartTime;
-                        panelSettings.genPanelSettings.dayStartTime = (int)(msg_to_proc[msg_idx++] << 8) | (int)panelSettings.genPanelSettings.dayStartTime;
-                        panelSettings.genPanelSettings.dayStartTime = msg_to_proc[msg_idx++] | (int)panelSettings.genPanelSettings.dayStartTime;
+                        panelSettings.genPanelSettings.dayStartTime = msg_to_proc[msg_idx++] << 24;
+                        panelSettings.genPanelSettings.dayStartTime = msg_to_proc[msg_idx++] << 16 | panelSettings.genPanelSettings.dayStartTime;
+                        panelSettings.genPanelSettings.dayStartTime = msg_to_proc[msg_idx++] << 8 | panelSettings.genPanelSettings.dayStartTime;
+                        panelSettings.genPanelSettings.dayStartTime = msg_to_proc[msg_idx++] | panelSettings.genPanelSettings.dayStartTime;
 
-                        panelSettings.genPanelSettings.nightStartTime = (int)(msg_to_proc[msg_idx++] << 24);
-                        panelSettings.genPanelSettings.nightStartTime = (int)(msg_to_proc[msg_idx++] << 16) | (int)panelSettings.genPanelSettings.nightStartTime;
-                        panelSettings.genPanelSettings.nightStartTime = (int)(msg_to_proc[msg_idx++] << 8) | (int)panelSettings.genPanelSettings.nightStartTime;
-                        panelSettings.genPanelSettings.nightStartTime = msg_to_proc[msg_idx++] | (int)panelSettings.genPanelSettings.nightStartTime;
+                        panelSettings.genPanelSettings.nightStartTime = msg_to_proc[msg_idx++] << 24;
+                        panelSettings.genPanelSettings.nightStartTime = msg_to_proc[msg_idx++] << 16 | panelSettings.genPanelSettings.nightStartTime;
+                        panelSettings.genPanelSettings.nightStartTime = msg_to_proc[msg_idx++] << 8 | panelSettings.genPanelSettings.nightStartTime;
+                        panelSettings.genPanelSettings.nightStartTime = msg_to_proc[msg_idx++] | panelSettings.genPanelSettings.nightStartTime;
 
                         panelSettings.genPanelSettings.dependencyMode = msg_to_proc[msg_idx++];
                         panelSettings.genPanelSettings.typeAResetTime = msg_to_proc[msg_idx++];
@@ -765,14 +761,14 @@ namespace pc_Configuration_Control
                         panel_configuration.OutputSettings output_config = conf_cont.Instance.curr_config.outputSettings;
                         // Low byte first, then the high byte shifted in, mirroring
                         // build_outputSettings_msg.
-                        output_config.sounder1 = (ushort)msg_to_proc[msg_idx++];
-                        output_config.sounder1 = (ushort)((ushort)(msg_to_proc[msg_idx++] << 8) | output_config.sounder1);
-                        output_config.sounder2 = (ushort)msg_to_proc[msg_idx++];
-                        output_config.sounder2 = (ushort)((ushort)(msg_to_proc[msg_idx++] << 8) | output_config.sounder2);
-                        output_config.fireRelay = (ushort)msg_to_proc[msg_idx++];
-                        output_config.fireRelay = (ushort)((ushort)(msg_to_proc[msg_idx++] << 8) | output_config.fireRelay);
-                        output_config.faultRelay = (ushort)msg_to_proc[msg_idx++];
-                        output_config.faultRelay = (ushort)((ushort)(msg_to_proc[msg_idx++] << 8) | output_config.faultRelay);
+                        output_config.sounder1 = msg_to_proc[msg_idx++];
+                        output_config.sounder1 = (ushort)(msg_to_proc[msg_idx++] << 8 | output_config.sounder1);
+                        output_config.sounder2 = msg_to_proc[msg_idx++];
+                        output_config.sounder2 = (ushort)(msg_to_proc[msg_idx++] << 8 | output_config.sounder2);
+                        output_config.fireRelay = msg_to_proc[msg_idx++];
+                        output_config.fireRelay = (ushort)(msg_to_proc[msg_idx++] << 8 | output_config.fireRelay);
+                        output_config.faultRelay = msg_to_proc[msg_idx++];
+                        output_config.faultRelay = (ushort)(msg_to_proc[msg_idx++] << 8 | output_config.faultRelay);
 
                         return_value = true;
                         break;

@@ -565,7 +565,7 @@ public class panel_configuration
         /// </summary>
         public bool get_zone_setting(int zone, int setting)
         {
-            int setting_loc = (int)setting;
+            int setting_loc = setting;
             byte check = (byte)(1 << setting_loc);
 
             if ((zoneSettings[zone] & check) != check)

@@ -491,7 +491,7 @@ namespace pc_Configuration_Control
                 (byte)to_addr,
                 (byte)from_addr,
                 (byte)message_type,
-                (byte) 0,
+                0,
             };
 
             return out_data;
