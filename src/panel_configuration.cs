@@ -148,18 +148,18 @@ public class panel_configuration
         private void setup_initial()
         {
             // All five registers are 5 bytes, which gives 40 bits, one per zone, input or switch.
-            zoneOpeningVent = new byte[5];
-            zoneClosingVent = new byte[5];
-            switchControlVent = new byte[5];
-            extInputOpeningVent = new byte[5];
-            extInputClosingVent = new byte[5];
+            zoneOpeningVent = new byte[NUMBER_VENTS_DIVIDE_8];
+            zoneClosingVent = new byte[NUMBER_VENTS_DIVIDE_8];
+            switchControlVent = new byte[NUMBER_VENTS_DIVIDE_8];
+            extInputOpeningVent = new byte[NUMBER_VENTS_DIVIDE_8];
+            extInputClosingVent = new byte[NUMBER_VENTS_DIVIDE_8];
 
             set_defaults();
         }
 
         public void set_defaults()
         {
-            for (byte i = 0; i < 5; i++)
+            for (byte i = 0; i < NUMBER_VENTS_DIVIDE_8; i++)
             {
                 // The same one-bit mask goes into all 5 bytes. For vent 2 that is 0x04 in every
                 // byte, so zones 2, 10, 18, 26 and 34 open it by default.
