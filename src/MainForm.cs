@@ -43,7 +43,7 @@ namespace pc_Configuration_Control
         private DataGridView vent_control_grid;
         private DataGridView vent_zone_grid;
         private DataGridView outputs_grid;
-        private ComboBox[] panel_setting_boxes = new ComboBox[17];
+        private ComboBox[] panel_setting_boxes = new ComboBox[panel_setting_names.Length];
 
         // set while redraw fills the views, so that their change events write nothing back
         private bool redrawing;
@@ -208,8 +208,8 @@ namespace pc_Configuration_Control
         // (the 18th row stays empty and takes the free space)
         private Control make_panel_settings()
         {
-            TableLayoutPanel table = new TableLayoutPanel { Name = "panel_settings_table", ColumnCount = 2, RowCount = 18, AutoScroll = true };
-            for (int tag = 1; tag <= 17; tag++)
+            TableLayoutPanel table = new TableLayoutPanel { Name = "panel_settings_table", ColumnCount = 2, RowCount = panel_setting_names.Length + 1, AutoScroll = true };
+            for (int tag = 1; tag <= panel_setting_names.Length; tag++)
             {
                 ComboBox box = new ComboBox { Name = "panel_setting_" + tag, Tag = tag, DropDownStyle = ComboBoxStyle.DropDownList };
                 if (tag >= 3 && tag <= 9)
@@ -346,7 +346,7 @@ namespace pc_Configuration_Control
                 general.typeBConfirmationTime,
                 general.invetigationTime
             };
-            for (int i = 0; i < 17; i++)
+            for (int i = 0; i < panel_setting_boxes.Length; i++)
             {
                 panel_setting_boxes[i].SelectedIndex = (stored[i] < panel_setting_boxes[i].Items.Count) ? stored[i] : -1;
             }
